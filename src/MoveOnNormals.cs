@@ -26,10 +26,7 @@ public class MoveOnNormals : MonoBehaviour {
 			if(hit.normal != targetNormal) {
 				targetNormal = hit.normal;
 				fromRotation = transform.rotation;
-				// Rotation that turns the current up onto the surface normal; it is applied alone,
-				// not composed with fromRotation, so it only matches up when the start rotation
-				// has no other tilt.
-				toRotation = Quaternion.FromToRotation(transform.up, hit.normal);
+				toRotation = Quaternion.FromToRotation(transform.up, hit.normal) * fromRotation;
 				weight = 0f;
 			}
 
@@ -40,9 +37,9 @@ public class MoveOnNormals : MonoBehaviour {
 			}
 
             
-				// Keeps the object a fixed distance below the hit point along its new down axis,
+				// Keeps the object a fixed distance above the hit point along its new up axis,
 				// so it sticks to the surface after the rotation.
-				transform.position = hit.point + -transform.up.normalized * distance;
+				transform.position = hit.point + transform.up.normalized * distance;
 			
 			
 		}

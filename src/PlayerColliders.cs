@@ -78,6 +78,7 @@ public class PlayerColliders : MonoBehaviour {
 		}
         else if(coll.CompareTag("nitro"))
         {
+            pl.nitroTimer = pl.nitroTimeMax;
             Destroy(coll.gameObject);
         }
         
