@@ -117,10 +117,10 @@ public class GameTests {
 			Start(immune: false);
 			gc.shieldActive = false;
 			gc.Timer = timer;
-			gc.cristals = 7;
+			int cristals = ++gc.cristals;
 			Game.Run(1.5f);
 			Assert.True(!pl.enabled && !gc.wndGame.activeSelf && gc.wndLose.activeSelf);
-			Assert.Equal(27, PlayerPrefs.GetInt("cristals"));
+			Assert.Equal(cristals + 20, PlayerPrefs.GetInt("cristals"));
 			Assert.InRange(gc.Timer, timer == 0 ? 119.8f : 48, timer == 0 ? 120 : 49);
 		}
 		Start();
@@ -134,12 +134,11 @@ public class GameTests {
 	public void ProgressIsKeptForTheNextRun()
 	{
 		Start();
-		int best = PlayerPrefs.GetInt("bestScore") + 1;
-		gc.cristals = 31;
+		int cristals = ++gc.cristals, best = PlayerPrefs.GetInt("bestScore") + 1;
 		gc.score = best;
 		gc.SavePlayerPrefs();
 		Start();
-		Assert.Equal(31, gc.cristals);
+		Assert.Equal(cristals, gc.cristals);
 		gc.SavePlayerPrefs();
 		Assert.Equal(best, PlayerPrefs.GetInt("bestScore"));
 	}
