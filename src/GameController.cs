@@ -40,9 +40,10 @@ public class GameController : MonoBehaviour {
 
 	public void SpawnBlock()
 	{
-		Transform[] wayPoints = lastBlock.GetComponent<EndBlock>().wayPoints;
-		GameObject block = Instantiate(blocks[Random.Range(0, blocks.Length)], wayPoints[wayPoints.Length - 1].position, wayPoints[wayPoints.Length - 1].rotation);
-		lastBlock.GetComponent<EndBlock>().nextBlock = block;
+		EndBlock last = lastBlock.GetComponent<EndBlock>();
+		Transform end = last.wayPoints[last.wayPoints.Length - 1];
+		GameObject block = Instantiate(blocks[Random.Range(0, blocks.Length)], end.position, end.rotation);
+		last.nextBlock = block;
 		block.GetComponent<EndBlock>().previousBlock = lastBlock;
 		lastBlock = block;
 	}
