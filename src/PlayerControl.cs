@@ -17,7 +17,7 @@ public class PlayerControl : MonoBehaviour {
     public Transform rotated;
     private Quaternion targetRotation;
 
-	private float soska;
+	private float distance;
 	public float nitroTimer;
 	public float nitroTimeMax;
 	public int nitroMultiply;
@@ -125,13 +125,13 @@ public class PlayerControl : MonoBehaviour {
 
 		// The fractional distance accumulator is added to score each frame, then cleared once it
 		// reaches 1, so score grows by the truncated part only.
-		soska+=Time.deltaTime*speed*nitroMultiply;
+		distance+=Time.deltaTime*speed*nitroMultiply;
 		
 
-		gc.score+=(int)soska;
-		if (soska >= 1)
+		gc.score+=(int)distance;
+		if (distance >= 1)
 		{
-			soska = 0;
+			distance = 0;
 		}
 		
 
