@@ -27,7 +27,7 @@ public class PlayerControl : MonoBehaviour {
 	public bool isOpacity;
 
 	public Transform ship;
-	private float shipRottt;
+	private float shipRoll;
 
 	public ParticleSystem speedParticles;
 	void Start () {
@@ -200,13 +200,13 @@ public class PlayerControl : MonoBehaviour {
 
             // Bank angle builds to 0.4 while turning; EulerAngles takes radians, so this is about
             // 23 degrees.
-            if (shipRottt < 0.4f)
+            if (shipRoll < 0.4f)
             {
-                shipRottt += Time.deltaTime/2;
+                shipRoll += Time.deltaTime/2;
             }
             // Time.time as the lerp factor exceeds 1 after the first second, so this effectively
             // sets the target rotation directly.
-            var qTo = Quaternion.Lerp(gc.ships[gc.idShip].transform.rotation, Quaternion.EulerAngles(0, 0, -shipRottt * side), Time.time);
+            var qTo = Quaternion.Lerp(gc.ships[gc.idShip].transform.rotation, Quaternion.EulerAngles(0, 0, -shipRoll * side), Time.time);
             gc.ships[gc.idShip].transform.localRotation = qTo;
 
             // Outside Hard mode turn speed is capped near 450; in Hard it keeps rising while the
@@ -225,11 +225,11 @@ public class PlayerControl : MonoBehaviour {
         }
         else
         {
-            if (shipRottt > 0)
+            if (shipRoll > 0)
             {
-                shipRottt-=Time.deltaTime;
+                shipRoll-=Time.deltaTime;
             }
-            var qTo = Quaternion.Lerp(gc.ships[gc.idShip].transform.rotation, Quaternion.EulerAngles(0, 0, -shipRottt * side), Time.time);
+            var qTo = Quaternion.Lerp(gc.ships[gc.idShip].transform.rotation, Quaternion.EulerAngles(0, 0, -shipRoll * side), Time.time);
             gc.ships[gc.idShip].transform.localRotation = qTo;
         }
     }
