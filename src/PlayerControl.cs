@@ -184,8 +184,7 @@ public class PlayerControl : MonoBehaviour {
         }
         else
         {
-            var targetRotation1 = Quaternion.LookRotation(targetShip.GetComponent<EndBlock>().wayPoints[idWpShip].position - ship.position);
-            ship.rotation = Quaternion.Slerp(ship.rotation, targetRotation1, speed / 10 * Time.deltaTime);
+            ship.rotation = Quaternion.Slerp(ship.rotation, Quaternion.LookRotation(targetShip.GetComponent<EndBlock>().wayPoints[idWpShip].position - ship.position), speed / 10 * Time.deltaTime);
             plInTube.rotation = ship.rotation;
         }
 
@@ -206,8 +205,7 @@ public class PlayerControl : MonoBehaviour {
             }
             // Time.time as the lerp factor exceeds 1 after the first second, so this effectively
             // sets the target rotation directly.
-            var qTo = Quaternion.Lerp(gc.ships[gc.idShip].transform.rotation, Quaternion.EulerAngles(0, 0, -shipRoll * side), Time.time);
-            gc.ships[gc.idShip].transform.localRotation = qTo;
+            gc.ships[gc.idShip].transform.localRotation = Quaternion.Lerp(gc.ships[gc.idShip].transform.rotation, Quaternion.EulerAngles(0, 0, -shipRoll * side), Time.time);
 
             // Outside Hard mode turn speed is capped near 450; in Hard it keeps rising while the
             // key is held.
@@ -229,8 +227,7 @@ public class PlayerControl : MonoBehaviour {
             {
                 shipRoll-=Time.deltaTime;
             }
-            var qTo = Quaternion.Lerp(gc.ships[gc.idShip].transform.rotation, Quaternion.EulerAngles(0, 0, -shipRoll * side), Time.time);
-            gc.ships[gc.idShip].transform.localRotation = qTo;
+            gc.ships[gc.idShip].transform.localRotation = Quaternion.Lerp(gc.ships[gc.idShip].transform.rotation, Quaternion.EulerAngles(0, 0, -shipRoll * side), Time.time);
         }
     }
 
