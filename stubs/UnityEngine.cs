@@ -117,7 +117,7 @@ namespace UnityEngine
 	{
 		public string name;
 		internal bool destroyed;
-		public static implicit operator bool(Object o) => (object)o != null && !o.destroyed;
+		public static implicit operator bool(Object o) => o != null && !o.destroyed;
 
 		public static void Destroy(GameObject target)
 		{
